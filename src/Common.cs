@@ -1,0 +1,122 @@
+using System;
+using System.Collections;
+using iTextSharp.text.pdf;
+using System.IO;
+using iTextSharp.text;
+using System.Text;
+using System.Threading;
+
+namespace Lorrevel
+{
+    class Common
+    {
+        #region Abstracts Methods
+        /// <summary>
+        /// Writes the filled copy of the template to PdfFileDes, creating or overwriting it.
+        /// </summary>
+        public static void FillForm(string PdfFileFrom, ArrayList temp, string PdfFileDes, bool isFlatern)
+        {
+            try
+            {
+                string PdfFromFileName = PdfFileFrom;
+                string PdfDestinationFileName = PdfFileDes;
+                PdfReader pdfReader = new PdfReader(PdfFromFileName);
+                PdfStamper pdfFormFields = new PdfStamper(pdfReader, new FileStream(PdfDestinationFileName,
+                            FileMode.Create));
+
+                AcroFields pdfFields = pdfFormFields.AcroFields;
+
+                foreach (myNode node in temp)
+                {
+                    if (node.nodeType == myNode.NodeType.Image)
+                    {
+                        try
+                        {
+
+                            // Relative image paths resolve against the executable's folder, not
+                            // the folder the tool was started from.
+                            Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
+                            FileInfo info = new FileInfo(node.NodeValue);
+                            // The image goes into a copy of the existing pushbutton field, which
+                            // then replaces the original, so the field must already exist as a
+                            // button.
+                            PushbuttonField ad2 = pdfFormFields.AcroFields.GetNewPushbuttonFromField(node.NodeName);
+                            ad2.Layout = PushbuttonField.LAYOUT_ICON_ONLY;
+                            ad2.ProportionalIcon = true;
+                            iTextSharp.text.Image img = iTextSharp.text.Image.GetInstance(info.FullName);
+                            ad2.Image = img;
+                            pdfFormFields.AcroFields.ReplacePushbuttonField(node.NodeName, ad2.Field);
+                        }
+                        catch (Exception ex)
+                        {
+                            System.Console.WriteLine(ex.Message);
+                        }
+                    }
+                    else if (node.nodeType == myNode.NodeType.RichText)
+                    {
+                        
+                        try
+                        {
+                            // Characters outside ASCII become '?' before the rich text is stored.
+                            Encoding ascii = System.Text.Encoding.ASCII;
+                            Encoding unicode = System.Text.Encoding.UTF8;
+                            byte[] unicodeBytes = unicode.GetBytes(node.NodeValue);
+                            byte[] asciiBytes = Encoding.Convert(unicode, ascii, unicodeBytes);
+                            node.NodeValue = Encoding.ASCII.GetString(asciiBytes);
+                            // Rich text is written straight into the XFA data: everything between
+                            // the first opening and closing tags with the field's name is swapped
+                            // for the new content.
+                            string finalText = pdfFields.Xfa.DomDocument.InnerXml;
+                            string startNode = "<" + node.NodeName+">";
+                            string closeNode = "</" + node.NodeName+">";
+                            int start = finalText.IndexOf(startNode)+startNode.Length;
+                            int close = finalText.IndexOf(closeNode);
+                            // Replace changes every place the old content appears in the XFA XML,
+                            // not only that field.
+                            pdfFields.Xfa.DomDocument.InnerXml = finalText.Replace(finalText.Substring(start,close-start), node.NodeValue);
+                        }
+                        catch (Exception ex)
+                        {
+                            System.Console.WriteLine(ex.Message);
+                        }
+                    }
+                    else
+                    {
+                        pdfFields.SetField(node.NodeName, node.NodeValue);
+                    }
+
+                }
+
+
+                // Flattening must be set before Close, since Close writes the file.
+                pdfFormFields.FormFlattening = isFlatern;
+                pdfFormFields.Close();
+            }
+            catch (IOException)
+            {
+                // An IO error, for example a locked output file, waits one second and retries with
+                // no limit, so a file that stays locked keeps the tool looping.
+                Thread.Sleep(1000);
+                FillForm(PdfFileFrom, temp, PdfFileDes, isFlatern);
+            }
+        }
+        /// <summary>
+        /// Values are written without escaping, so text with '&lt;' or '&amp;' gives XML that will
+        /// not parse.
+        /// </summary>
+        public static void ExportToXML(ArrayList temp, string XMLFileDes)
+        {
+            StreamWriter sw = new StreamWriter(XMLFileDes);
+            sw.WriteLine("<?xml version=\"1.0\" encoding=\"UTF-8\"?>");
+            sw.WriteLine("<form1>");
+            foreach (myNode n in temp)
+            {
+                sw.WriteLine("\t<" + n.NodeName + ">" + n.NodeValue + "</" + n.NodeName + ">");
+            }
+            sw.WriteLine("</form1>");
+            sw.Close();
+        }
+        #endregion
+
+    }
+}

@@ -1,0 +1,87 @@
+using System;
+using System.Collections;
+using System.Xml;
+using MySql.Data.MySqlClient;
+
+namespace Lorrevel
+{
+    /// <summary>
+    /// Reads field values from an XML data file; nodes are collected into the shared list in
+    /// document order, children before their parent.
+    /// </summary>
+    public class MergerXML:Setting
+    {
+        #region variables
+        ArrayList temp = new ArrayList();
+        #endregion
+        #region Constructor
+        public MergerXML(string PdfFile, string PdfXml, string PdfFileDes, bool isFlatern)
+            : base(PdfFile, "", PdfXml, PdfFileDes, isFlatern, "", "", "", "")
+        {
+        }
+        #endregion
+        #region merging methods
+        ArrayList getDatas()
+        {
+
+            XmlDocument config = new XmlDocument();
+            // No resolver is set, so external DTDs and entities in the data file are not fetched.
+            config.XmlResolver = null;
+            config.Load(PdfXml);
+            XmlNode rootElement = config.FirstChild;
+            // Takes the element after the first top-level node (usually the XML declaration) as
+            // the data root, so a file without a declaration picks the wrong element or fails.
+            XmlNodeList doc = config.GetElementsByTagName(rootElement.NextSibling.Name);
+            XmlNode d = config.ReadNode(XmlReader.Create(PdfXml));
+            if (doc.Count == 0)
+                throw new Exception("not Valid xml");
+            getNode(doc[0]);
+            // The data root is added last by getNode, so dropping the last entry leaves only the
+            // field elements.
+            temp.RemoveAt(temp.Count - 1);
+            return temp;
+        }
+        /// <summary>
+        /// Walks the tree depth first; an element whose first child is a body element is kept whole
+        /// as rich text and its children are not visited.
+        /// </summary>
+        void getNode(XmlNode x)
+        {
+            myNode.NodeType node = myNode.NodeType.Text;
+            if (x.HasChildNodes)
+            {
+                if (x.FirstChild.Name.ToLower() == "body")
+                {
+                    node = myNode.NodeType.RichText;
+                    temp.Add(new myNode(x.Name, x.InnerXml, node));
+                    return;
+                }
+            }
+            foreach (XmlNode childNode in x.ChildNodes)
+            {
+                getNode(childNode);
+            }
+
+            if (x.NodeType == XmlNodeType.Element)
+            {
+                string value = x.InnerXml;
+                // An href attribute marks an image: the node holds the file path instead of the
+                // element content.
+                if (x.Attributes!=null && x.Attributes["href"]!=null)
+                {
+                    node = myNode.NodeType.Image;
+                    value = x.Attributes["href"].Value;
+                }
+                temp.Add(new myNode(x.Name, value, node));
+            }
+        }
+        #endregion
+        #region show on console
+        public override void Merge()
+        {
+            Common.FillForm(PdfFile, getDatas(), PdfFileDes, IsFlattern);
+        }
+        #endregion
+    }
+
+}
