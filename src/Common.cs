@@ -35,8 +35,7 @@ namespace Lorrevel
 
                             // Relative image paths resolve against the executable's folder, not
                             // the folder the tool was started from.
-                            Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
-                            FileInfo info = new FileInfo(node.NodeValue);
+                            FileInfo info = new FileInfo(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, node.NodeValue));
                             // The image goes into a copy of the existing pushbutton field, which
                             // then replaces the original, so the field must already exist as a
                             // button.
