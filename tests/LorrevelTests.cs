@@ -1,0 +1,128 @@
+using System;
+using System.IO;
+using System.Threading.Tasks;
+using System.Xml;
+using iTextSharp.text.pdf;
+using Xunit;
+
+// The tests swap Console output and the working folder, so they run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Lorrevel.Tests
+{
+    public class LorrevelTests : IDisposable
+    {
+        static readonly string Example = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "..", "..", "..", "..", "example"));
+        // test.sh creates this database and user; LORREVEL_CONNECTION points the tests elsewhere.
+        static readonly string Connection = Environment.GetEnvironmentVariable("LORREVEL_CONNECTION")
+            ?? "Server=localhost;Database=lorrevel;Uid=lorrevel;Pwd=lorrevel";
+        static readonly string Form = Path.Combine(Example, "form.pdf");
+        readonly string dir = Directory.CreateTempSubdirectory("lorrevel").FullName;
+
+        public void Dispose()
+        {
+            Directory.Delete(dir, true);
+        }
+
+        /// <summary>
+        /// Starts the tool through its entry point, as a command line does, and returns what it printed.
+        /// </summary>
+        static string Run(params string[] args)
+        {
+            StringWriter output = new StringWriter();
+            TextWriter console = Console.Out;
+            Console.SetOut(output);
+            try
+            {
+                // An IO error makes the tool retry for ever, so a run that does not end fails the test.
+                Task run = Task.Run(() => typeof(MergerClient).Assembly.EntryPoint.Invoke(null, new object[] { args }));
+                Assert.True(run.Wait(TimeSpan.FromSeconds(60)), "the tool did not finish");
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+            return output.ToString();
+        }
+
+        string Write(string name, string text)
+        {
+            string path = Path.Combine(dir, name);
+            File.WriteAllText(path, text);
+            return path;
+        }
+
+        [Fact]
+        public void XmlRouteFillsTextImageAndRichText()
+        {
+            string data = Write("data.xml", "<?xml version=\"1.0\" encoding=\"UTF-8\"?><form1><name>Ada</name><city>London</city>"
+                + "<notes><body xmlns=\"http://www.w3.org/1999/xhtml\"><p>Café</p></body></notes>"
+                + "<photo href=\"" + Path.Combine(Example, "photo.png") + "\"/></form1>");
+            string pdf = Path.Combine(dir, "out.pdf");
+            Run("-i=" + Form, "-x=" + data, "-d=" + pdf);
+            AcroFields fields = new PdfReader(pdf).AcroFields;
+            Assert.Equal("Ada", fields.GetField("name"));
+            Assert.Equal("London", fields.GetField("city"));
+            Assert.True(fields.GetFieldItem("photo").GetWidget(0).GetAsDict(PdfName.Mk).Contains(PdfName.I));
+            Assert.Contains("<p>Caf?</p>", fields.Xfa.DomDocument.GetElementsByTagName("notes")[0].InnerXml);
+        }
+
+        [Fact]
+        public void RelativePathsStayWithTheStartFolderWhenAnImageIsPlaced()
+        {
+            Write("data.xml", "<?xml version=\"1.0\"?><form1><photo href=\"" + Path.Combine(Example, "photo.png") + "\"/></form1>");
+            string start = Environment.CurrentDirectory;
+            Environment.CurrentDirectory = dir;
+            try
+            {
+                Run("-i=" + Path.GetRelativePath(dir, Form), "-x=data.xml", "-d=out.pdf");
+            }
+            finally
+            {
+                Environment.CurrentDirectory = start;
+            }
+            Assert.True(new PdfReader(Path.Combine(dir, "out.pdf")).AcroFields.GetFieldItem("photo").GetWidget(0).GetAsDict(PdfName.Mk).Contains(PdfName.I));
+        }
+
+        [Fact]
+        public void FlattenLeavesNoFields()
+        {
+            string pdf = Path.Combine(dir, "out.pdf");
+            Run("-i=" + Form, "-x=" + Path.Combine(Example, "data.xml"), "-d=" + pdf, "-f=1");
+            Assert.Empty(new PdfReader(pdf).AcroFields.Fields);
+        }
+
+        [Fact]
+        public void DatabaseRouteFillsPdfAndExportsXml()
+        {
+            string pdf = Path.Combine(dir, "out.pdf");
+            string xml = Path.Combine(dir, "out.xml");
+            Run("-i=" + Form, "-c=" + Connection + ",people,id,2", "-d=" + pdf, "-xd=" + xml);
+            Assert.Equal("Alan Turing", new PdfReader(pdf).AcroFields.GetField("name"));
+            XmlDocument doc = new XmlDocument();
+            doc.Load(xml);
+            Assert.Equal("Manchester", doc.SelectSingleNode("/form1/city").InnerText);
+
+            Run("-i=" + Form, "-c=" + Connection + ",people,id,999", "-xd=" + xml);
+            doc.Load(xml);
+            Assert.Equal("", doc.SelectSingleNode("/form1/name").InnerText);
+        }
+
+        [Fact]
+        public void WrongArgumentsWriteNothing()
+        {
+            string pdf = Path.Combine(dir, "out.pdf");
+            string[][] cases =
+            {
+                new[] { "-i=" + Form, "-d=" + pdf },
+                new[] { "-i=" + Path.Combine(dir, "missing.pdf"), "-x=" + Path.Combine(Example, "data.xml"), "-d=" + pdf },
+                new[] { "-i=" + Form, "-c=" + Connection + ",people", "-d=" + pdf },
+            };
+            foreach (string[] args in cases)
+            {
+                Run(args);
+                Assert.False(File.Exists(pdf));
+            }
+        }
+    }
+}
