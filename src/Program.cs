@@ -6,14 +6,19 @@ namespace Lorrevel
         #region Main
         static void Main(string[] args)
         {
-            run(args);
+            string str = run(args);
+            if (!string.IsNullOrEmpty(str))
+            {
+                Console.WriteLine(str);
+                showHelp();
+            }
         }
         #endregion
 
         #region Start
         /// <summary>
-        /// Returns an error message, or an empty string on success; Main discards it, so nothing is
-        /// printed either way.
+        /// Returns an error message, or an empty string on success; Main prints the message and the
+        /// help.
         /// </summary>
         static string run(string[] args)
         {
@@ -38,11 +43,10 @@ namespace Lorrevel
                // Splits only on the first '=', so connection strings keep their own '='
                // characters, as in -c=Server=h;Uid=u,table,field,value.
                string[] kl=s.Split(new char[] { '=' }, 2);
-                // A flag with no '=' stops parsing, which includes a bare -f; the flag is
-                // therefore only accepted as -f=something.
-                if (kl.Length < 2)
+                // A flag with no '=' stops parsing, except a bare -f, which takes no value.
+                if (kl.Length < 2 && kl[0] != "-f")
                 {
-                    str = "After character ':' value is excepted";
+                    str = "After character '=' value is excepted";
                     break;
                 }
                 switch (kl[0])
@@ -109,20 +113,17 @@ namespace Lorrevel
             return System.IO.File.Exists(filename);
         }
 
-        /// <summary>
-        /// Its text uses ':' as the separator, while run splits on '='.
-        /// </summary>
         static void showHelp()
         {
             Console.WriteLine("\n\n");
             Console.WriteLine("It Merges data and pdf file.\n");
-            Console.WriteLine("LORREVEL\t-i:InputPdfTemplate -d:DestinationPdf [-f] -x:xmlsourcefile");
-            Console.WriteLine("LORREVEL\t-i:InputPdfTemplate [-f] -c:connectionstring,LookUpTableName,\n\tLookUpTableFeild,LookUpTableValue[-d:DestinationPdf][-xd:DestinationXML]");
-            Console.WriteLine("    -i:InputPdfTemplate\tSpecifies the Input Pdf Template File");
-            Console.WriteLine("    -d:DestinationPdf\tSpecifies the Output Pdf File");
-            Console.WriteLine("    -xd:DestinationPdf\tSpecifies the Output Pdf File");
+            Console.WriteLine("LORREVEL\t-i=InputPdfTemplate -d=DestinationPdf [-f] -x=xmlsourcefile");
+            Console.WriteLine("LORREVEL\t-i=InputPdfTemplate [-f] -c=connectionstring,LookUpTableName,\n\tLookUpTableFeild,LookUpTableValue[-d=DestinationPdf][-xd=DestinationXML]");
+            Console.WriteLine("    -i=InputPdfTemplate\tSpecifies the Input Pdf Template File");
+            Console.WriteLine("    -d=DestinationPdf\tSpecifies the Output Pdf File");
+            Console.WriteLine("    -xd=DestinationXML\tSpecifies the Output Xml File");
             Console.WriteLine("    -f\t\t\tFlaterns the Pdf Output File");
-            Console.WriteLine("    -x:xmlsourcefile\tSpecifies the Xml Source File");
+            Console.WriteLine("    -x=xmlsourcefile\tSpecifies the Xml Source File");
             Console.WriteLine("    -c\t\t\tSpecifies the database connection and takes following\n\t\t\tparams");
             Console.WriteLine("\t:connectionstring\tSpecifies the connection string like\n\t\t\t\tServer=127.0.0.1;Uid=root;Pwd=;Database=test;");
             Console.WriteLine("\t:LookUpTableName\tSpecifies the Table Name");

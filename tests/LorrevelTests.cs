@@ -88,7 +88,7 @@ namespace Lorrevel.Tests
         public void FlattenLeavesNoFields()
         {
             string pdf = Path.Combine(dir, "out.pdf");
-            Run("-i=" + Form, "-x=" + Path.Combine(Example, "data.xml"), "-d=" + pdf, "-f=1");
+            Run("-i=" + Form, "-x=" + Path.Combine(Example, "data.xml"), "-d=" + pdf, "-f");
             Assert.Empty(new PdfReader(pdf).AcroFields.Fields);
         }
 
@@ -109,18 +109,21 @@ namespace Lorrevel.Tests
         }
 
         [Fact]
-        public void WrongArgumentsWriteNothing()
+        public void WrongArgumentsPrintTheMessageAndHelpAndWriteNothing()
         {
             string pdf = Path.Combine(dir, "out.pdf");
-            string[][] cases =
+            string missing = Path.Combine(dir, "missing.pdf");
+            (string[] args, string message)[] cases =
             {
-                new[] { "-i=" + Form, "-d=" + pdf },
-                new[] { "-i=" + Path.Combine(dir, "missing.pdf"), "-x=" + Path.Combine(Example, "data.xml"), "-d=" + pdf },
-                new[] { "-i=" + Form, "-c=" + Connection + ",people", "-d=" + pdf },
+                (new[] { "-i=" + Form, "-d=" + pdf }, "Please read help or mistake in param"),
+                (new[] { "-i=" + missing, "-x=" + Path.Combine(Example, "data.xml"), "-d=" + pdf }, "Pdf template file '" + missing + "' is not Exists"),
+                (new[] { "-i=" + Form, "-c=" + Connection + ",people", "-d=" + pdf }, "Connecting string and Necessary parameters are not given"),
             };
-            foreach (string[] args in cases)
+            foreach ((string[] args, string message) in cases)
             {
-                Run(args);
+                string output = Run(args);
+                Assert.Contains(message, output);
+                Assert.Contains("-i=InputPdfTemplate -d=DestinationPdf [-f] -x=xmlsourcefile", output);
                 Assert.False(File.Exists(pdf));
             }
         }
