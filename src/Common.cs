@@ -73,6 +73,8 @@ namespace Lorrevel
                             // Replace changes every place the old content appears in the XFA XML,
                             // not only that field.
                             pdfFields.Xfa.DomDocument.InnerXml = finalText.Replace(finalText.Substring(start,close-start), node.NodeValue);
+                            // Close writes the XFA back only when it is marked as changed.
+                            pdfFields.Xfa.Changed = true;
                         }
                         catch (Exception ex)
                         {
