@@ -70,9 +70,7 @@ namespace Lorrevel
                             string closeNode = "</" + node.NodeName+">";
                             int start = finalText.IndexOf(startNode)+startNode.Length;
                             int close = finalText.IndexOf(closeNode);
-                            // Replace changes every place the old content appears in the XFA XML,
-                            // not only that field.
-                            pdfFields.Xfa.DomDocument.InnerXml = finalText.Replace(finalText.Substring(start,close-start), node.NodeValue);
+                            pdfFields.Xfa.DomDocument.InnerXml = finalText.Substring(0, start) + node.NodeValue + finalText.Substring(close);
                             // Close writes the XFA back only when it is marked as changed.
                             pdfFields.Xfa.Changed = true;
                         }
@@ -102,8 +100,7 @@ namespace Lorrevel
             }
         }
         /// <summary>
-        /// Values are written without escaping, so text with '&lt;' or '&amp;' gives XML that will
-        /// not parse.
+        /// Writes one element a field under form1, the layout the XML route reads; values are escaped.
         /// </summary>
         public static void ExportToXML(ArrayList temp, string XMLFileDes)
         {
@@ -112,7 +109,7 @@ namespace Lorrevel
             sw.WriteLine("<form1>");
             foreach (myNode n in temp)
             {
-                sw.WriteLine("\t<" + n.NodeName + ">" + n.NodeValue + "</" + n.NodeName + ">");
+                sw.WriteLine("\t<" + n.NodeName + ">" + System.Security.SecurityElement.Escape(n.NodeValue) + "</" + n.NodeName + ">");
             }
             sw.WriteLine("</form1>");
             sw.Close();

@@ -28,10 +28,8 @@ namespace Lorrevel
             // No resolver is set, so external DTDs and entities in the data file are not fetched.
             config.XmlResolver = null;
             config.Load(PdfXml);
-            XmlNode rootElement = config.FirstChild;
-            // Takes the element after the first top-level node (usually the XML declaration) as
-            // the data root, so a file without a declaration picks the wrong element or fails.
-            XmlNodeList doc = config.GetElementsByTagName(rootElement.NextSibling.Name);
+            XmlNode rootElement = config.DocumentElement;
+            XmlNodeList doc = config.GetElementsByTagName(rootElement.Name);
             XmlNode d = config.ReadNode(XmlReader.Create(PdfXml));
             if (doc.Count == 0)
                 throw new Exception("not Valid xml");

@@ -68,9 +68,33 @@ namespace Lorrevel.Tests
         }
 
         [Fact]
+        public void XmlDataRootIsTheDocumentElement()
+        {
+            string pdf = Path.Combine(dir, "out.pdf");
+            foreach (string text in new[] { "<form1><name>A</name></form1>", "<!-- data --><form1><name>A</name></form1>" })
+            {
+                Run("-i=" + Form, "-x=" + Write("data.xml", text), "-d=" + pdf);
+                Assert.Equal("A", new PdfReader(pdf).AcroFields.GetField("name"));
+            }
+        }
+
+        [Fact]
+        public void RichTextReplacesOnlyItsOwnFieldEvenWhenItWasEmpty()
+        {
+            // The XFA name is empty and gets the very body that notes holds; notes then changes alone.
+            string data = Write("data.xml", "<form1><name><body xmlns=\"http://www.w3.org/1999/xhtml\"><p>Notes</p></body></name>"
+                + "<notes><body xmlns=\"http://www.w3.org/1999/xhtml\"><p>New</p></body></notes></form1>");
+            string pdf = Path.Combine(dir, "out.pdf");
+            Run("-i=" + Form, "-x=" + data, "-d=" + pdf);
+            XmlDocument xfa = new PdfReader(pdf).AcroFields.Xfa.DomDocument;
+            Assert.Contains("<p>Notes</p>", xfa.GetElementsByTagName("name")[0].InnerXml);
+            Assert.Contains("<p>New</p>", xfa.GetElementsByTagName("notes")[0].InnerXml);
+        }
+
+        [Fact]
         public void RelativePathsStayWithTheStartFolderWhenAnImageIsPlaced()
         {
-            Write("data.xml", "<?xml version=\"1.0\"?><form1><photo href=\"" + Path.Combine(Example, "photo.png") + "\"/></form1>");
+            Write("data.xml", "<form1><photo href=\"" + Path.Combine(Example, "photo.png") + "\"/></form1>");
             string start = Environment.CurrentDirectory;
             Environment.CurrentDirectory = dir;
             try
@@ -106,6 +130,10 @@ namespace Lorrevel.Tests
             Run("-i=" + Form, "-c=" + Connection + ",people,id,999", "-xd=" + xml);
             doc.Load(xml);
             Assert.Equal("", doc.SelectSingleNode("/form1/name").InnerText);
+
+            Run("-i=" + Form, "-c=" + Connection + ",people,id,3", "-xd=" + xml);
+            doc.Load(xml);
+            Assert.Equal("Smith & Co <Ltd>", doc.SelectSingleNode("/form1/name").InnerText);
         }
 
         [Fact]
