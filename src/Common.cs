@@ -14,15 +14,18 @@ namespace Lorrevel
         /// <summary>
         /// Writes the filled copy of the template to PdfFileDes, creating or overwriting it.
         /// </summary>
-        public static void FillForm(string PdfFileFrom, ArrayList temp, string PdfFileDes, bool isFlatern)
+        public static void FillForm(string PdfFileFrom, ArrayList temp, string PdfFileDes, bool isFlatern, int retries = 3)
         {
+            PdfReader pdfReader = null;
+            FileStream pdfOutput = null;
             try
             {
                 string PdfFromFileName = PdfFileFrom;
                 string PdfDestinationFileName = PdfFileDes;
-                PdfReader pdfReader = new PdfReader(PdfFromFileName);
-                PdfStamper pdfFormFields = new PdfStamper(pdfReader, new FileStream(PdfDestinationFileName,
-                            FileMode.Create));
+                pdfReader = new PdfReader(PdfFromFileName);
+                pdfOutput = new FileStream(PdfDestinationFileName,
+                            FileMode.Create);
+                PdfStamper pdfFormFields = new PdfStamper(pdfReader, pdfOutput);
 
                 AcroFields pdfFields = pdfFormFields.AcroFields;
 
@@ -91,12 +94,21 @@ namespace Lorrevel
                 pdfFormFields.FormFlattening = isFlatern;
                 pdfFormFields.Close();
             }
-            catch (IOException)
+            catch (IOException ex)
             {
-                // An IO error, for example a locked output file, waits one second and retries with
-                // no limit, so a file that stays locked keeps the tool looping.
+                // An IO error, for example a locked output file, closes both files, waits one second
+                // and retries, at most retries times; then its message is printed.
+                if (pdfReader != null)
+                    pdfReader.Close();
+                if (pdfOutput != null)
+                    pdfOutput.Close();
+                if (retries == 0)
+                {
+                    System.Console.WriteLine(ex.Message);
+                    return;
+                }
                 Thread.Sleep(1000);
-                FillForm(PdfFileFrom, temp, PdfFileDes, isFlatern);
+                FillForm(PdfFileFrom, temp, PdfFileDes, isFlatern, retries - 1);
             }
         }
         /// <summary>

@@ -26,7 +26,7 @@ namespace Lorrevel
 
         /// <summary>
         /// Returns one Text node per column of the table; if the query fails the error is printed
-        /// and the list returned may be empty or hold empty values.
+        /// and null is returned.
         /// </summary>
         private ArrayList getCollection(string connectionstring, string table, string lookupField, string lookupValue)
         {
@@ -64,6 +64,7 @@ namespace Lorrevel
             catch (Exception ex)
             {
                 Console.WriteLine("Error Occurred: " + ex);
+                return null;
             }
             finally
             {
@@ -75,12 +76,14 @@ namespace Lorrevel
 
         #region Show Out
         /// <summary>
-        /// Each output is written only when its path was given; with neither path set, the record
-        /// is still read but nothing is saved.
+        /// Each output is written only when its path was given and the record could be read; with
+        /// neither path set, the record is still read but nothing is saved.
         /// </summary>
         public override void Merge()
         {
             ArrayList temp = getDatas();
+            if (temp == null)
+                return;
             bool isExists = string.IsNullOrEmpty(PdfFileDes);
             if (!isExists)
             {

@@ -30,7 +30,9 @@ namespace Lorrevel
             config.Load(PdfXml);
             XmlNode rootElement = config.DocumentElement;
             XmlNodeList doc = config.GetElementsByTagName(rootElement.Name);
-            XmlNode d = config.ReadNode(XmlReader.Create(PdfXml));
+            XmlReader reader = XmlReader.Create(PdfXml);
+            XmlNode d = config.ReadNode(reader);
+            reader.Close();
             if (doc.Count == 0)
                 throw new Exception("not Valid xml");
             getNode(doc[0]);

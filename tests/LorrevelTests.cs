@@ -34,7 +34,7 @@ namespace Lorrevel.Tests
             Console.SetOut(output);
             try
             {
-                // An IO error makes the tool retry for ever, so a run that does not end fails the test.
+                // A run that does not end fails the test.
                 Task run = Task.Run(() => typeof(MergerClient).Assembly.EntryPoint.Invoke(null, new object[] { args }));
                 Assert.True(run.Wait(TimeSpan.FromSeconds(60)), "the tool did not finish");
             }
@@ -134,6 +134,12 @@ namespace Lorrevel.Tests
             Run("-i=" + Form, "-c=" + Connection + ",people,id,3", "-xd=" + xml);
             doc.Load(xml);
             Assert.Equal("Smith & Co <Ltd>", doc.SelectSingleNode("/form1/name").InnerText);
+
+            // Without -i the template can't be read: the tool gives up on it and still exports the record.
+            Run("-c=" + Connection + ",people,id,2", "-d=" + pdf + ".new", "-xd=" + xml);
+            doc.Load(xml);
+            Assert.Equal("Manchester", doc.SelectSingleNode("/form1/city").InnerText);
+            Assert.False(File.Exists(pdf + ".new"));
         }
 
         [Fact]
