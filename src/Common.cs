@@ -76,6 +76,9 @@ namespace Lorrevel
                             pdfFields.Xfa.DomDocument.InnerXml = finalText.Substring(0, start) + node.NodeValue + finalText.Substring(close);
                             // Close writes the XFA back only when it is marked as changed.
                             pdfFields.Xfa.Changed = true;
+                            // Setting the document again finds its new template and datasets
+                            // nodes, which later fields and Close use.
+                            pdfFields.Xfa.DomDocument = pdfFields.Xfa.DomDocument;
                         }
                         catch (Exception ex)
                         {

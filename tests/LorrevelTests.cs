@@ -55,8 +55,9 @@ namespace Lorrevel.Tests
         [Fact]
         public void XmlRouteFillsTextImageAndRichText()
         {
-            string data = Write("data.xml", "<?xml version=\"1.0\" encoding=\"UTF-8\"?><form1><name>Ada</name><city>London</city>"
-                + "<notes><body xmlns=\"http://www.w3.org/1999/xhtml\"><p>Café</p></body></notes>"
+            // name comes after the rich text, whose write into the XFA must not lose it.
+            string data = Write("data.xml", "<?xml version=\"1.0\" encoding=\"UTF-8\"?><form1>"
+                + "<notes><body xmlns=\"http://www.w3.org/1999/xhtml\"><p>Café</p></body></notes><name>Ada</name><city>London</city>"
                 + "<photo href=\"" + Path.Combine(Example, "photo.png") + "\"/></form1>");
             string pdf = Path.Combine(dir, "out.pdf");
             Run("-i=" + Form, "-x=" + data, "-d=" + pdf);
@@ -65,6 +66,7 @@ namespace Lorrevel.Tests
             Assert.Equal("London", fields.GetField("city"));
             Assert.True(fields.GetFieldItem("photo").GetWidget(0).GetAsDict(PdfName.Mk).Contains(PdfName.I));
             Assert.Contains("<p>Caf?</p>", fields.Xfa.DomDocument.GetElementsByTagName("notes")[0].InnerXml);
+            Assert.Equal("Ada", fields.Xfa.DomDocument.GetElementsByTagName("name")[0].InnerText);
         }
 
         [Fact]
