@@ -25,9 +25,9 @@ namespace Lorrevel
                 pdfReader = new PdfReader(PdfFromFileName);
                 pdfOutput = new FileStream(PdfDestinationFileName,
                             FileMode.Create);
-                PdfStamper pdfFormFields = new PdfStamper(pdfReader, pdfOutput);
+                PdfStamper pdfStamper = new PdfStamper(pdfReader, pdfOutput);
 
-                AcroFields pdfFields = pdfFormFields.AcroFields;
+                AcroFields pdfFields = pdfStamper.AcroFields;
 
                 foreach (myNode node in temp)
                 {
@@ -42,12 +42,12 @@ namespace Lorrevel
                             // The image goes into a copy of the existing pushbutton field, which
                             // then replaces the original, so the field must already exist as a
                             // button.
-                            PushbuttonField ad2 = pdfFormFields.AcroFields.GetNewPushbuttonFromField(node.NodeName);
-                            ad2.Layout = PushbuttonField.LAYOUT_ICON_ONLY;
-                            ad2.ProportionalIcon = true;
+                            PushbuttonField button = pdfStamper.AcroFields.GetNewPushbuttonFromField(node.NodeName);
+                            button.Layout = PushbuttonField.LAYOUT_ICON_ONLY;
+                            button.ProportionalIcon = true;
                             iTextSharp.text.Image img = iTextSharp.text.Image.GetInstance(info.FullName);
-                            ad2.Image = img;
-                            pdfFormFields.AcroFields.ReplacePushbuttonField(node.NodeName, ad2.Field);
+                            button.Image = img;
+                            pdfStamper.AcroFields.ReplacePushbuttonField(node.NodeName, button.Field);
                         }
                         catch (Exception ex)
                         {
@@ -94,8 +94,8 @@ namespace Lorrevel
 
 
                 // Flattening must be set before Close, since Close writes the file.
-                pdfFormFields.FormFlattening = isFlatern;
-                pdfFormFields.Close();
+                pdfStamper.FormFlattening = isFlatern;
+                pdfStamper.Close();
             }
             catch (IOException ex)
             {

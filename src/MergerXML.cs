@@ -47,13 +47,13 @@ namespace Lorrevel
         /// </summary>
         void getNode(XmlNode x)
         {
-            myNode.NodeType node = myNode.NodeType.Text;
+            myNode.NodeType type = myNode.NodeType.Text;
             if (x.HasChildNodes)
             {
                 if (x.FirstChild.Name.ToLower() == "body")
                 {
-                    node = myNode.NodeType.RichText;
-                    temp.Add(new myNode(x.Name, x.InnerXml, node));
+                    type = myNode.NodeType.RichText;
+                    temp.Add(new myNode(x.Name, x.InnerXml, type));
                     return;
                 }
             }
@@ -69,10 +69,10 @@ namespace Lorrevel
                 // element content.
                 if (x.Attributes!=null && x.Attributes["href"]!=null)
                 {
-                    node = myNode.NodeType.Image;
+                    type = myNode.NodeType.Image;
                     value = x.Attributes["href"].Value;
                 }
-                temp.Add(new myNode(x.Name, value, node));
+                temp.Add(new myNode(x.Name, value, type));
             }
         }
         #endregion

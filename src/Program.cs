@@ -42,25 +42,25 @@ namespace Lorrevel
             {
                // Splits only on the first '=', so connection strings keep their own '='
                // characters, as in -c=Server=h;Uid=u,table,field,value.
-               string[] kl=s.Split(new char[] { '=' }, 2);
+               string[] keyValue=s.Split(new char[] { '=' }, 2);
                 // A flag with no '=' stops parsing, except a bare -f, which takes no value.
-                if (kl.Length < 2 && kl[0] != "-f")
+                if (keyValue.Length < 2 && keyValue[0] != "-f")
                 {
                     str = "After character '=' value is excepted";
                     break;
                 }
-                switch (kl[0])
+                switch (keyValue[0])
                 {
                     
                     case "-i":
-                        pdfFileSource = kl[1];
+                        pdfFileSource = keyValue[1];
                         if (!isFileExists(pdfFileSource))
                             str = "Pdf template file '" + pdfFileSource + "' is not Exists";
                         break;
                     case "-c":
                         // Values are split on commas, so the connection string itself must not
                         // contain a comma; parts after the fourth are ignored.
-                        string[] conn=kl[1].Split(',');
+                        string[] conn=keyValue[1].Split(',');
                         if (conn.Length < 4)
                         {
                             str = "Connecting string and Necessary parameters are not given";
@@ -72,15 +72,15 @@ namespace Lorrevel
                         mySqlValue = conn[3];
                         break;
                     case "-x":
-                        xmlsource = kl[1];
+                        xmlsource = keyValue[1];
                         if (!isFileExists(xmlsource))
                             str = "Pdf xml file '" + xmlsource + "' is not Exists";
                         break;
                     case "-d":
-                        pdfFileDes = kl[1];
+                        pdfFileDes = keyValue[1];
                         break;
                     case "-xd":
-                        xmlFileDes = kl[1];
+                        xmlFileDes = keyValue[1];
                         break;
                     case "-f":
                         isFlattern = true;
