@@ -20,10 +20,8 @@ namespace Lorrevel
             FileStream pdfOutput = null;
             try
             {
-                string PdfFromFileName = PdfFileFrom;
-                string PdfDestinationFileName = PdfFileDes;
-                pdfReader = new PdfReader(PdfFromFileName);
-                pdfOutput = new FileStream(PdfDestinationFileName,
+                pdfReader = new PdfReader(PdfFileFrom);
+                pdfOutput = new FileStream(PdfFileDes,
                             FileMode.Create);
                 PdfStamper pdfStamper = new PdfStamper(pdfReader, pdfOutput);
 

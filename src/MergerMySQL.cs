@@ -20,8 +20,7 @@ namespace Lorrevel
         /// </summary>
         private ArrayList getDatas()
         {
-            ArrayList ar = getCollection(MySqlConnectionString, LookupTable, LookupField, LookupValue);
-            return ar;
+            return getCollection(MySqlConnectionString, LookupTable, LookupField, LookupValue);
         }
 
         /// <summary>
@@ -30,12 +29,11 @@ namespace Lorrevel
         /// </summary>
         private ArrayList getCollection(string connectionstring, string table, string lookupField, string lookupValue)
         {
-             string cStr = connectionstring;
              ArrayList temp = new ArrayList();
             // Table and field names are joined into the SQL text as given, and only the lookup
             // value is sent as a parameter.
             string query = "select * from " + table + " where " + lookupField + "=@lookupValue";
-            MySqlConnection conn = new MySqlConnection(cStr);
+            MySqlConnection conn = new MySqlConnection(connectionstring);
             try
             {
                 conn.Open();
@@ -84,13 +82,11 @@ namespace Lorrevel
             ArrayList temp = getDatas();
             if (temp == null)
                 return;
-            bool isExists = string.IsNullOrEmpty(PdfFileDes);
-            if (!isExists)
+            if (!string.IsNullOrEmpty(PdfFileDes))
             {
                 Common.FillForm(PdfFile, temp, PdfFileDes, IsFlattern);
             }
-            isExists = string.IsNullOrEmpty(XmlFileDes);
-            if (!isExists)
+            if (!string.IsNullOrEmpty(XmlFileDes))
             {
                 Common.ExportToXML(temp, XmlFileDes);
             }

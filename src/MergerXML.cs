@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Xml;
-using MySql.Data.MySqlClient;
 
 namespace Lorrevel
 {
@@ -31,7 +30,7 @@ namespace Lorrevel
             XmlNode rootElement = config.DocumentElement;
             XmlNodeList doc = config.GetElementsByTagName(rootElement.Name);
             XmlReader reader = XmlReader.Create(PdfXml);
-            XmlNode d = config.ReadNode(reader);
+            config.ReadNode(reader);
             reader.Close();
             if (doc.Count == 0)
                 throw new Exception("not Valid xml");
